@@ -1,0 +1,6 @@
+public enum LevelType
+{
+    NormalLevel,
+    BonusLevel,
+    TestLevel
+}
