@@ -142,7 +142,8 @@ public static class Commands
             var state = !actor.isActiveAndEnabled ? ", out" : actor.IsLevelCompleted ? ", finished" :
                 actor.IsKnockedOut ? ", knocked out" : "";
             var stage = actor.CurrentStage ? actor.CurrentStage.name : "-";
-            output.WriteLine($"{actor.name} {actor.playerData.name}: {stage}, {actor.GetCompletedPathRatio():P0}{state}");
+            var playerName = actor.IsPlayer ? GameManager.Instance.Nickname : actor.playerData.name;
+            output.WriteLine($"{actor.name} {playerName}: {stage}, {actor.GetCompletedPathRatio():P0}{state}");
         }
     }
 

@@ -160,7 +160,7 @@ public static class Scene
         var actors = Node("actors", gamePlay).transform;
         Actor<PlayerController>("player", actors).speed = 5;
         for (var i = 1; i <= 3; i++)
-            Actor<AIController>("bot" + i, actors);
+            Actor<AIController>("bot" + i, actors).speed = 3.9f + 0.3f * i;
         var gameCamera = Add<Camera>("gameCamera", Node("gameCameraRig", actors.GetChild(0)).transform);
         gameCamera.gameObject.AddComponent<Shake>();
         Add<Camera>("bonusLevelCamera", Node("bonusCameraRig", gamePlay).transform);

@@ -32,8 +32,8 @@ namespace ToolScripts
         }
 
         /// <summary>
-        /// The hammer ahead whose reach starts within lookAhead of the actor, and that strikes before an
-        /// actor at that speed is past it.
+        /// The hammer ahead whose reach starts within lookAhead of the actor, and that strikes while an
+        /// actor running on at that speed would be within its reach.
         /// </summary>
         public Transform HammerAboutToStrike(Transform actor, float lookAhead, float speed)
         {
@@ -41,7 +41,8 @@ namespace ToolScripts
             {
                 var ahead = Vector3.Dot(hammers[i].position - actor.position, actor.forward);
                 var timeToStrike = Mathf.Repeat(strikeStep - Phase(i, _time), 1) * cycleDuration;
-                if (ahead > reach && ahead < reach + lookAhead && timeToStrike < (ahead + reach) / speed)
+                if (ahead > reach && ahead < reach + lookAhead && timeToStrike > (ahead - reach) / speed &&
+                    timeToStrike < (ahead + reach) / speed)
                     return hammers[i];
             }
             return null;
