@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AI;
+using DataScripts;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,26 @@ public abstract class GameTest : IDisposable
         Engine.Clear();
         for (var i = 0; i < Settings.Length; i++)
             Settings[i].SetValue(null, _settings[i]);
+    }
+
+    protected static ActorControllerBase[] Bots =>
+        GamePlayManager.Instance.GetActiveActors().Where(actor => !actor.IsPlayer).ToArray();
+
+    /// <summary>
+    /// Runs frames, the screen held or not, until a race's result is out or the time is up; returns
+    /// the player's rank.
+    /// </summary>
+    protected static int? RaceUntilResult(bool hold, float seconds = 40)
+    {
+        int? result = null;
+        Action<Level, int> onLevelCompleted = (level, rank) => result = rank;
+        GamePlayManager.Instance.onLevelCompleted += onLevelCompleted;
+        Input.ScreenHeld = hold;
+        for (var frame = 0; frame < seconds / Engine.FrameTime && result is null; frame++)
+            Engine.Step();
+        Input.ScreenHeld = false;
+        GamePlayManager.Instance.onLevelCompleted -= onLevelCompleted;
+        return result;
     }
 
     protected static string Run(params string[] commands)

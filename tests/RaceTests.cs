@@ -7,29 +7,9 @@ using Xunit;
 
 public class RaceTests : GameTest
 {
-    private int? _rank;
-
-    public RaceTests()
-    {
-        GamePlayManager.Instance.onLevelCompleted += (level, rank) => _rank = rank;
-    }
-
-    private static ActorControllerBase[] Bots => GamePlayManager.Instance.GetActiveActors().Where(actor => !actor.IsPlayer).ToArray();
-
     private static void BuildLevel(params int[] obstacleIds)
     {
         GamePlayManager.Instance.InitializeLevel(0, new Level { levelId = 100, obstacleIds = obstacleIds.ToList() });
-    }
-
-    /// <summary>
-    /// Runs frames, the screen held or not, until the race's result is out or the time is up.
-    /// </summary>
-    private void RaceUntilResult(bool hold, float seconds = 40)
-    {
-        Input.ScreenHeld = hold;
-        for (var frame = 0; frame < seconds / Engine.FrameTime && _rank is null; frame++)
-            Engine.Step();
-        Input.ScreenHeld = false;
     }
 
     [Fact]
@@ -45,13 +25,13 @@ public class RaceTests : GameTest
         Assert.Contains("[gamePlayUi]", race);
         Assert.InRange(LeaderBarManager.Instance.playerSlider.value, 0.1f, 0.5f);
 
-        RaceUntilResult(true);
+        var rank = RaceUntilResult(true);
 
         var finished = GamePlayManager.Instance.GetFinishedPlayers();
-        Assert.Equal(finished.IndexOf(PlayerController.Instance) + 1, _rank);
-        Assert.Equal(_rank == 1 ? 4 : 2, GamePlayManager.AiPower);
+        Assert.Equal(finished.IndexOf(PlayerController.Instance) + 1, rank);
+        Assert.Equal(rank == 1 ? 4 : 2, GamePlayManager.AiPower);
         Assert.True(LevelManager.Instance.LevelEndParticle.particleObject.isPlaying);
-        Assert.Contains("row1: 1. " + (_rank == 1 ? "Player *" : finished[0].playerData.name), Run("show"));
+        Assert.Contains("row1: 1. " + (rank == 1 ? "Player *" : finished[0].playerData.name), Run("show"));
     }
 
     [Fact]
@@ -61,9 +41,7 @@ public class RaceTests : GameTest
         Bots[0].speed = 1;
         Bots[1].speed = 2;
 
-        RaceUntilResult(true);
-
-        Assert.Equal(1, _rank);
+        Assert.Equal(1, RaceUntilResult(true));
         Assert.Equal(new[] { PlayerController.Instance, Bots[1], Bots[0] }, GamePlayManager.Instance.GetFinishedPlayers());
         Assert.Equal(GameManager.GetEarnedGoldCountForRank(1, 3), GameManager.Instance.GoldCount);
     }
@@ -73,9 +51,7 @@ public class RaceTests : GameTest
     {
         Run("tap tapToStartTrigger", "wait 5.5");
 
-        RaceUntilResult(false);
-
-        Assert.Equal(3, _rank);
+        Assert.Equal(3, RaceUntilResult(false));
         Assert.All(Bots, bot => Assert.True(bot.IsLevelCompleted));
         Assert.Equal(0, PlayerController.Instance.CompletedPathLength);
         Assert.Equal(0, GameManager.Instance.GoldCount);
@@ -127,13 +103,13 @@ public class RaceTests : GameTest
         BuildLevel(12, 12);
         Run("tap tapToStartTrigger", "wait 5.5");
         var wasKnockedOut = false;
-        for (var frame = 0; frame < 2000 && _rank is null; frame++)
+        for (var frame = 0; frame < 2000 && !Bots.All(bot => bot.IsLevelCompleted); frame++)
         {
             Engine.Step();
             wasKnockedOut |= Bots.Any(bot => bot.IsKnockedOut);
         }
 
-        Assert.NotNull(_rank);
+        Assert.All(Bots, bot => Assert.True(bot.IsLevelCompleted));
         Assert.Equal(knockedOut, wasKnockedOut);
     }
 }

@@ -84,7 +84,7 @@ namespace GameUI
             // level is off.
             earnedGoldPanel.SetActive(earnedGold > 0 && !FirebaseController.BonusLevelOn);
             
-            BasicCoroutineHandler.Instance.WaitUntil(() => progressBarScript.FillAnimRunning, UpdateProcessButton);
+            BasicCoroutineHandler.Instance.WaitUntil(() => !progressBarScript.FillAnimRunning, UpdateProcessButton);
 
 
         }
