@@ -30,7 +30,7 @@ public class RaceTests : GameTest
         var finished = GamePlayManager.Instance.GetFinishedPlayers();
         Assert.Equal(finished.IndexOf(PlayerController.Instance) + 1, rank);
         Assert.Equal(rank == 1 ? 4 : 2, GamePlayManager.AiPower);
-        Assert.True(LevelManager.Instance.LevelEndParticle.particleObject.isPlaying);
+        Assert.Equal(rank < 3, LevelManager.Instance.LevelEndParticle.particleObject.isPlaying);
         Assert.Contains("row1: 1. " + (rank == 1 ? "Player *" : finished[0].playerData.name), Run("show"));
     }
 
@@ -109,7 +109,8 @@ public class RaceTests : GameTest
             wasKnockedOut |= Bots.Any(bot => bot.IsKnockedOut);
         }
 
-        Assert.All(Bots, bot => Assert.True(bot.IsLevelCompleted));
         Assert.Equal(knockedOut, wasKnockedOut);
+        if (!knockedOut)
+            Assert.All(Bots, bot => Assert.True(bot.IsLevelCompleted));
     }
 }

@@ -12,7 +12,7 @@ namespace ToolScripts
     public class AnimationScript : MonoBehaviour
     {
         public List<Transform> hammers;
-        public float cycleDuration = 2f;
+        public float cycleDuration = 1.6f;
         public float strikeStep = 0.09f;
         public float reach = 1f;
 
@@ -33,7 +33,7 @@ namespace ToolScripts
 
         /// <summary>
         /// The hammer ahead whose reach starts within lookAhead of the actor, and that strikes while an
-        /// actor running on at that speed would be within its reach.
+        /// actor running on at that speed would be within its reach, give or take the frame it moves in.
         /// </summary>
         public Transform HammerAboutToStrike(Transform actor, float lookAhead, float speed)
         {
@@ -41,8 +41,9 @@ namespace ToolScripts
             {
                 var ahead = Vector3.Dot(hammers[i].position - actor.position, actor.forward);
                 var timeToStrike = Mathf.Repeat(strikeStep - Phase(i, _time), 1) * cycleDuration;
-                if (ahead > reach && ahead < reach + lookAhead && timeToStrike > (ahead - reach) / speed &&
-                    timeToStrike < (ahead + reach) / speed)
+                if (ahead > reach && ahead < reach + lookAhead &&
+                    timeToStrike > (ahead - reach) / speed - Time.deltaTime &&
+                    timeToStrike < (ahead + reach) / speed + Time.deltaTime)
                     return hammers[i];
             }
             return null;
