@@ -171,8 +171,9 @@ public static class Scene
         for (var i = 0; i < 4; i++)
         {
             var lane = i - 1.5f;
-            Actor<ActorControllerBase>("bonusCharacter" + (i + 1), bonusActors)
-                .characters.ForEach(character => character.PositionOffset = lane);
+            var bonusCharacter = Actor<ActorControllerBase>("bonusCharacter" + (i + 1), bonusActors);
+            bonusCharacter.speed = 4.2f + 0.2f * i;
+            bonusCharacter.characters.ForEach(character => character.PositionOffset = lane);
         }
         Node("waterGameObject", gamePlay).AddComponent<LPWWaterChunk>();
 

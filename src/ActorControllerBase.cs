@@ -17,6 +17,7 @@ public class ActorControllerBase : MonoBehaviour
 
     public Action onActorCompletedLevel;
 
+    private CharacterBase _selectedCharacter;
     private int _stageIndex;
     private float _respawnTime;
 
@@ -26,7 +27,10 @@ public class ActorControllerBase : MonoBehaviour
 
     public bool IsKnockedOut { get; private set; }
 
-    public CharacterBase SelectedCharacter { get; private set; }
+    /// <summary>
+    /// The first character until another is set, so that it is there before Awake.
+    /// </summary>
+    public CharacterBase SelectedCharacter => _selectedCharacter ? _selectedCharacter : characters[0];
 
     public StageScript CurrentStage { get; private set; }
 
@@ -44,11 +48,6 @@ public class ActorControllerBase : MonoBehaviour
                 length += LevelManager.Instance.LengthOfStage(i);
             return length;
         }
-    }
-
-    protected virtual void Awake()
-    {
-        SelectedCharacter = characters[0];
     }
 
     public float GetCompletedPathRatio()
@@ -84,7 +83,7 @@ public class ActorControllerBase : MonoBehaviour
 
     public void SetCharacterType(int characterId)
     {
-        SelectedCharacter = characters.Find(character => character.characterId == characterId);
+        _selectedCharacter = characters.Find(character => character.characterId == characterId);
         foreach (var character in characters)
             character.gameObject.SetActive(character == SelectedCharacter);
         playerData.characterTypeId = characterId;

@@ -10,9 +10,8 @@ public class PlayerController : ActorControllerBase
 
     public override bool IsPlayer => true;
 
-    protected override void Awake()
+    private void Awake()
     {
-        base.Awake();
         Instance = this;
     }
 
