@@ -162,7 +162,9 @@ public static class Commands
             return $"  {name} = {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}";
         if (transform.GetComponent<Toggle>() is { } toggle)
             return $"  {name}: {(toggle.isOn ? "on" : "off")}";
-        if (transform.GetComponent<EventTrigger>() || transform.GetComponent<StoreItemScript>())
+        if (transform.GetComponent<StoreItemScript>() is { } item)
+            return $"  {name} (tap{(item.lockIcon.activeSelf ? ", locked" : "")})";
+        if (transform.GetComponent<EventTrigger>())
             return $"  {name} (tap)";
         if (transform.GetComponent<ProgressBarScript>() is { } progressBar)
         {

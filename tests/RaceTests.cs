@@ -18,7 +18,10 @@ public class RaceTests : GameTest
         var search = Run("tap tapToStartTrigger", "wait 1.7", "show");
         Assert.Contains("[searchingUi]", search);
         foreach (var bot in Bots)
+        {
             Assert.Contains("playerName: " + bot.playerData.name, search);
+            Assert.NotNull(GameUI.StoreManager.Instance.GetItemDataFromTexture(bot.playerData.skinTexture));
+        }
 
         var race = Run("wait 3.8", "hold 2", "show");
         Assert.True(GamePlayManager.Instance.isGameStarted);
