@@ -162,6 +162,11 @@ public static class Commands
             return $"  {name} = {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}";
         if (transform.GetComponent<Toggle>() is { } toggle)
             return $"  {name}: {(toggle.isOn ? "on" : "off")}";
+        if (transform.GetComponent<ColorPicker>() is { } colorPicker)
+        {
+            var color = (Color32)colorPicker.CurrentColor;
+            return $"  {name}: #{color.r:X2}{color.g:X2}{color.b:X2}";
+        }
         if (transform.GetComponent<StoreItemScript>() is { } item)
             return $"  {name} (tap{(item.lockIcon.activeSelf ? ", locked" : "")})";
         if (transform.GetComponent<EventTrigger>())
