@@ -21,7 +21,6 @@ namespace UnityEngine.Events
         protected IEnumerable<TAction> Calls => _calls.ToArray();
 
         public void AddListener(TAction call) => _calls.Add(call);
-        public void RemoveListener(TAction call) => _calls.Remove(call);
         public void RemoveAllListeners() => _calls.Clear();
     }
 
@@ -79,11 +78,10 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerDown,
-        PointerClick
+        PointerDown
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler
     {
         public List<Entry> triggers = new List<Entry>();
 
@@ -98,13 +96,9 @@ namespace UnityEngine.EventSystems
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        public void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-
-        public void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-
-        private void Execute(EventTriggerType eventID, BaseEventData eventData)
+        public void OnPointerDown(PointerEventData eventData)
         {
-            foreach (var entry in triggers.Where(entry => entry.eventID == eventID).ToList())
+            foreach (var entry in triggers.Where(entry => entry.eventID == EventTriggerType.PointerDown).ToList())
                 entry.callback.Invoke(eventData);
         }
     }

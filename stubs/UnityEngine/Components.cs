@@ -20,12 +20,6 @@ namespace UnityEngine
 
         public Texture mainTexture;
 
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
-        }
-
         public Color GetColor(string propertyName)
         {
             return _colors.TryGetValue(propertyName, out var value) ? value : Color.black;
@@ -92,11 +86,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string tag;
-
         public bool IsTag(string tag)
         {
-            return this.tag == tag;
+            return false;
         }
     }
 
@@ -105,16 +97,13 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
 
-        public string stateTag = "";
-
-        public Vector3 deltaPosition { get; set; }
+        public Vector3 deltaPosition { get; }
 
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public void SetFloat(string name, float value) => _parameters[name] = value;
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out var value) ? (float)value : 0;
         public void SetTrigger(string name) => _parameters[name] = true;
         public void SetLayerWeight(int layerIndex, float weight) => _layerWeights[layerIndex] = weight;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { tag = stateTag };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
     }
 
     public class Rigidbody : Component
@@ -189,12 +178,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, 's', defaultValue, text => text);
         public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, 's', value);
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            File.WriteAllText(_path, "{}");
-        }
     }
 }
 

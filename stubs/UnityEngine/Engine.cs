@@ -198,7 +198,6 @@ namespace UnityEngine
                 {
                     WaitForSeconds _ => !_inEndOfFrame && now >= coroutine.resumeTime - 1e-6,
                     WaitForEndOfFrame _ => _inEndOfFrame && coroutine.resumeFrame <= frame,
-                    Coroutine other => !_inEndOfFrame && other.done,
                     _ => !_inEndOfFrame && coroutine.resumeFrame <= frame
                 };
                 if (ready)

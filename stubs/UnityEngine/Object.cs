@@ -148,11 +148,6 @@ namespace UnityEngine
             return GetComponents<T>().Concat(transform.children.SelectMany(child =>
                 child.gameObject.GetComponentsInChildren<T>(includeInactive))).ToArray();
         }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
-        }
     }
 
     public class Component : Object
@@ -173,8 +168,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             gameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
