@@ -28,7 +28,7 @@ public class ActorControllerBase : MonoBehaviour
     public bool IsKnockedOut { get; private set; }
 
     /// <summary>
-    /// The first character until another is set, so that it is there before Awake.
+    /// The first character until SetCharacterType picks another.
     /// </summary>
     public CharacterBase SelectedCharacter => _selectedCharacter ? _selectedCharacter : characters[0];
 

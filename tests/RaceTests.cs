@@ -84,6 +84,40 @@ public class RaceTests : GameTest
     }
 
     [Fact]
+    public void TheStagesJoinIntoOnePathRaisedToStartAtTheWater()
+    {
+        BuildLevel(7, 12, 5);
+
+        var level = LevelManager.Instance;
+        var count = level.GetAllStages().Count;
+        for (var i = 1; i < count; i++)
+        {
+            var end = level.GetSplineComputerForStage(i - 1).points.Last();
+            Assert.Equal(0, Vector3.Distance(end, level.GetSplineComputerForStage(i).points[0]), 3);
+        }
+        Assert.Equal(0, level.GetAllStages().Min(stage => stage.GetMinYPosition()), 3);
+    }
+
+    [Fact]
+    public void OnALadderTheActorWaitsUntilItsClimbIsReady()
+    {
+        BuildLevel(5);
+        Run("tap tapToStartTrigger", "wait 5.5");
+        var player = PlayerController.Instance;
+        while (!player.CurrentStage.ladderStage)
+            Run("hold 0.02");
+        var ladder = player.SelectedCharacter.animController;
+        var distance = player.DistanceOnStage;
+
+        Run("hold 0.4");
+        Assert.False(ladder.isReady);
+        Assert.Equal(distance, player.DistanceOnStage);
+        Run("hold 0.2");
+        Assert.True(ladder.isReady);
+        Assert.True(player.DistanceOnStage > distance);
+    }
+
+    [Fact]
     public void TheMistakeRateFollowsAiPowerByEitherRule()
     {
         GamePlayManager.SetAiPower(2);
