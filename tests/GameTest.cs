@@ -44,6 +44,12 @@ public abstract class GameTest : IDisposable
             Settings[i].SetValue(null, _settings[i]);
     }
 
+    /// <summary>
+    /// The ids of the level's stages as built, leaving out a fun stage that may have been put in.
+    /// </summary>
+    protected static int[] StageIds => LevelManager.Instance.GetAllStages().Where(stage => stage.name != "FunStage")
+        .Select(stage => stage.stageId).ToArray();
+
     protected static ActorControllerBase[] Bots =>
         GamePlayManager.Instance.GetActiveActors().Where(actor => !actor.IsPlayer).ToArray();
 

@@ -5,9 +5,6 @@ using Xunit;
 
 public class SettingsTests : GameTest
 {
-    private static int[] StageIds => LevelManager.Instance.GetAllStages().Where(stage => stage.name != "FunStage")
-        .Select(stage => stage.stageId).ToArray();
-
     [Fact]
     public void SpeedStageAndOpponentSlidersTuneTheNextRace()
     {

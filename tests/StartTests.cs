@@ -22,8 +22,7 @@ public class StartTests : GameTest
         Assert.Contains("progressBarScript: 0 of 2 stages\n  currentLevelText: 1\n  nextLevelText: 2", menu);
         var firstLine = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "levels.txt")).First();
         var expected = new[] { 0 }.Concat(firstLine.Split(',').Select(int.Parse)).Append(99);
-        Assert.Equal(expected, LevelManager.Instance.GetAllStages().Where(stage => stage.name != "FunStage")
-            .Select(stage => stage.stageId));
+        Assert.Equal(expected, StageIds);
     }
 
     [Fact]
