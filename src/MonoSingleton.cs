@@ -8,8 +8,8 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     {
         get
         {
-            // Lazy lookup uses an existing scene object first. Only a newly created object gets
-            // Init called.
+            // Lazy lookup uses an existing scene object first. A newly created object registers and
+            // gets Init called in its Awake.
             if (m_Instance == null)
             {
                 m_Instance = FindObjectOfType(typeof(T)) as T;
@@ -17,7 +17,6 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
                 if (m_Instance == null)
                 {
                     m_Instance = new GameObject("Singleton of " + typeof(T)).AddComponent<T>();
-                    m_Instance.Init();
                 }
             }
             return m_Instance;
@@ -26,10 +25,12 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 
     void Awake()
     {
-        // Registers only if none is set yet. Later instances stay alive and unregistered.
+        // Registers and initializes only if none is set yet. Later instances stay alive and
+        // unregistered.
         if (m_Instance == null)
         {
             m_Instance = this as T;
+            m_Instance.Init();
         }
     }
 

@@ -30,7 +30,7 @@ public class LibraryTests
     }
 
     [Fact]
-    public void AMonoSingletonFindsTheScenesObjectOrMakesOneAndInitializesIt()
+    public void AMonoSingletonInitializesTheObjectThatRegistersInAwakeOrTheOneItMakes()
     {
         var first = new GameObject("first").AddComponent<Singleton>();
         var second = new GameObject("second").AddComponent<Singleton>();
@@ -43,7 +43,7 @@ public class LibraryTests
         Engine.Step();
         var made = Singleton.instance;
 
-        Assert.Equal(new[] { 0, 1 }, new[] { second.initCount, made.initCount });
+        Assert.Equal(new[] { 1, 0, 1 }, new[] { first.initCount, second.initCount, made.initCount });
         Engine.Clear();
     }
 

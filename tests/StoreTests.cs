@@ -1,5 +1,6 @@
 using DataScripts;
 using GameUI;
+using UnityEngine;
 using Xunit;
 
 public class StoreTests : GameTest
@@ -44,5 +45,29 @@ public class StoreTests : GameTest
             GamePlayManager.Instance.bonusLevelCharactersController.allActors[0].playerData.skinTexture.name);
         Assert.True(StoreManager.IsItemPurchased(Item(StoreItemType.Shirt, 1)));
         Assert.Equal(1000 - 50 - 500 - 100, GameManager.Instance.GoldCount);
+    }
+
+    [Fact]
+    public void ACharacterItemDressesThePlayerAndTheModelInItsPrefabNotItsItemId()
+    {
+        Item(StoreItemType.Character, 1).characterPrefabId = 2;
+        GameManager.Instance.GoldCount = 1000;
+        Run("tap openStoreButton", "tap characterTab", "tap characterItem1", "tap buyButton", "tap shirtTab");
+
+        Assert.Equal(2, PlayerController.Instance.SelectedCharacter.characterId);
+        Assert.Equal(2, StoreManager.Instance.storeModel.character.SelectedCharacter.characterId);
+    }
+
+    [Fact]
+    public void ADestroyedStoreNoLongerFollowsTheGold()
+    {
+        var store = StoreManager.Instance;
+        Run("tap openStoreButton", "tap shirtItem1");
+        Object.Destroy(store.gameObject);
+        Engine.Step();
+
+        GameManager.Instance.GoldCount = 1000;
+
+        Assert.False(store.buyButton.interactable);
     }
 }

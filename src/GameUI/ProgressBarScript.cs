@@ -49,6 +49,8 @@ namespace GameUI
 
         private bool _checkForStageAndSeasonAfterAnim;
 
+        private Image _fillingBar;
+
         public AnimationCurve fillBarAnimationCurve;
         
         /// <summary>
@@ -194,20 +196,22 @@ namespace GameUI
             var filledBar = CreateNewBarPart(true);
             filledBar.fillAmount = 0;
             FillAnimRunning = true;
+            _fillingBar = filledBar;
 
             // Lasts 1/barFillSpeed seconds and the curve is sampled over 0..1. For example, speed
             // 2 gives 0.5 s.
             BasicCoroutineHandler.Instance.UpdateForSeconds(1 / barFillSpeed, time =>
             {
-                // A rebuild during the animation clears the flag, so the stale bar is left alone.
+                // A rebuild or a newer fill during the animation leaves the stale bar alone.
                 // The completion callback still fires.
-                if (!FillAnimRunning)
+                if (!FillAnimRunning || filledBar != _fillingBar)
                     return;
 
                 filledBar.fillAmount = fillBarAnimationCurve.Evaluate(time * barFillSpeed);
             }, () =>
             {
-                FillAnimRunning = false;
+                if (filledBar == _fillingBar)
+                    FillAnimRunning = false;
                 onFillAnimCompleted?.Invoke();
 
                 if (_checkForStageAndSeasonAfterAnim)

@@ -87,6 +87,7 @@ namespace GameUI
                 opponentCountText.text = $"{value}";
             });
 
+            _levelText = levelDataInputField.text;
             levelDataInputField.onValueChanged.AddListener((value) =>
             {
                 _levelText = value;

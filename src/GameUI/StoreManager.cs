@@ -43,6 +43,7 @@ namespace GameUI
                 {
                         // A destroyed duplicate must not clear the live instance.
                         if (Instance == this) Instance = null;
+                        GameManager.GoldCountChanged -= OnGoldCountChanged;
                 }
 
                 private void OnEnable()
@@ -55,7 +56,7 @@ namespace GameUI
 
                 /// <summary>
                 /// Call once: each call adds another buy-button listener and another gold handler
-                /// that is never removed. Types are initialized before SelectTab because SelectTab
+                /// that stays until the store is destroyed. Types are initialized before SelectTab because SelectTab
                 /// reads their Items and DefaultItemId.
                 /// </summary>
                 public void InitializeStore()
@@ -84,7 +85,12 @@ namespace GameUI
                         
                         
                         //Updating Ui
-                        GameManager.GoldCountChanged += gold => UpdateUi();
+                        GameManager.GoldCountChanged += OnGoldCountChanged;
+                }
+
+                private void OnGoldCountChanged(int gold)
+                {
+                        UpdateUi();
                 }
 
                 
@@ -116,7 +122,7 @@ namespace GameUI
                 public void SelectTab(int tabIndex)
                 {
                         //Setting model
-                        storeModel.SetActiveCharacter(ItemIdInUse(StoreItemType.Character));
+                        storeModel.SetActiveCharacter(CharacterInUse());
                         var shirt = GetItemWithData(StoreItemType.Shirt, ItemIdInUse(StoreItemType.Shirt)).shirtTexture;
                         storeModel.SetCharacterTexture(shirt);
 
@@ -190,7 +196,7 @@ namespace GameUI
                                 case StoreItemType.Animation:
                                         break;
                                 case StoreItemType.Character:
-                                        PlayerController.Instance.SetCharacterType(storeItem.itemId);
+                                        PlayerController.Instance.SetCharacterType(storeItem.characterPrefabId);
                                         break;
                         }
                         
