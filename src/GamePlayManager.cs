@@ -316,7 +316,7 @@ public class GamePlayManager : MonoBehaviour
         }
         else if (_activeActors.Count == 3)
         {
-            var positionIndex = false;
+            var firstBotPlaced = false;
             foreach (var actor in _activeActors)
             {
                 if (actor.IsPlayer)
@@ -325,10 +325,10 @@ public class GamePlayManager : MonoBehaviour
                 }
                 else
                 {
-                    if (!positionIndex)
+                    if (!firstBotPlaced)
                     {
                         actor.characters.ForEach(characterBase => { characterBase.PositionOffset = -1; });
-                        positionIndex = true;
+                        firstBotPlaced = true;
                     }
                     else
                     {

@@ -32,9 +32,9 @@ namespace GameUI
             
             // PointerDown starts play on press, not release. A pending bonus level takes
             // precedence over searching.
-            var entry2 = new EventTrigger.Entry {eventID = EventTriggerType.PointerDown};
+            var entry = new EventTrigger.Entry {eventID = EventTriggerType.PointerDown};
             
-            entry2.callback.AddListener(delegate(BaseEventData data)
+            entry.callback.AddListener(delegate(BaseEventData data)
             {
                 Debug.Log("processing 1");
 
@@ -49,7 +49,7 @@ namespace GameUI
                 GamePlayManager.Instance.StartSearching(false);
             });
 
-            tapToStartTrigger.triggers.Add(entry2);
+            tapToStartTrigger.triggers.Add(entry);
         
             nickNameInputField.text = GameManager.Instance.Nickname;
             nickNameInputField.onEndEdit.AddListener(nickname =>

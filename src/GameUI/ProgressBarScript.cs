@@ -281,21 +281,21 @@ namespace GameUI
             else 
                 _activeEmptyBars.Add(rect);
 
-            var _barImage = rect.GetComponent<Image>();
-            _barImage.sprite = progressBarPartSprite;
+            var barImage = rect.GetComponent<Image>();
+            barImage.sprite = progressBarPartSprite;
 
             // The sprite's native height is kept; the width is forced to the computed bar width.
-            _barImage.SetNativeSize();
-            _barImage.rectTransform.sizeDelta = new Vector2(_barWidth, _barImage.rectTransform.sizeDelta.y);
+            barImage.SetNativeSize();
+            barImage.rectTransform.sizeDelta = new Vector2(_barWidth, barImage.rectTransform.sizeDelta.y);
             
-            _barImage.color = filledBar ? new Color32(253, 152, 39, 255) : new Color32(161, 191, 208, 255) ;
+            barImage.color = filledBar ? new Color32(253, 152, 39, 255) : new Color32(161, 191, 208, 255) ;
             
             // A horizontal fill from the left makes fillAmount 0..1 grow the bar left to right.
-            _barImage.type = Image.Type.Filled;
-            _barImage.fillMethod = Image.FillMethod.Horizontal;
-            _barImage.fillOrigin = 0;
+            barImage.type = Image.Type.Filled;
+            barImage.fillMethod = Image.FillMethod.Horizontal;
+            barImage.fillOrigin = 0;
 
-            return _barImage;
+            return barImage;
         }
 
         

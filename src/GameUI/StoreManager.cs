@@ -251,9 +251,9 @@ namespace GameUI
 
                         // Only the clicked id in this type's list gets the selected background.
                         var items = typeDatas.Find(data => data.type == storeItemScript.itemType).Items;
-                        foreach (var itemScript1 in items)
+                        foreach (var itemScript in items)
                         {
-                                itemScript1.ItemSelected(itemScript1.itemId == storeItemScript.itemId);
+                                itemScript.ItemSelected(itemScript.itemId == storeItemScript.itemId);
                         }
 
                         // Set before UpdateBuyButton, which reads it.

@@ -12,7 +12,7 @@ namespace GameUI
         /// <summary>
         /// UpdateLayer clears layer weights 0 to 6 only.
         /// </summary>
-        const int Layer = 7;
+        const int LayerCount = 7;
 
         public void SetActiveCharacter(int charId)
         {
@@ -49,7 +49,7 @@ namespace GameUI
         
         private void UpdateLayer(Animator anim, int activeLayerIndex)
         {
-            for (int i = 0; i < Layer; i++)
+            for (int i = 0; i < LayerCount; i++)
             {
                 anim.SetLayerWeight(i, 0);
             }
